@@ -87,6 +87,8 @@ namespace launcher
 
             CreateTargetInfoTableIfNotExist();
 
+            CreateSettingTableIfNotExist();
+
             //update table ThirdPartySwInfo, if exportMeshFormat column doesn't exist, add the column
             if (!CheckIfColumnExists("ThirdPartySwInfo", "ExportMeshFormat"))
             {
@@ -2527,7 +2529,7 @@ namespace launcher
                         conn.Open();
                         cmd.CommandText = "INSERT INTO ClearCaseInfo (PatientId, CaseId, IsNewCase, WorkspacePath, OutputPath, WorkflowType, Params) " +
                                           "Values (@PatientId, @CaseId, @IsNewCase, @WorkspacePath, @OutputPath, @WorkflowType, @Params)";
-                        cmd.Parameters.Add(new System.Data.SQLite.SQLiteParameter("@PatientId", exocadInfo.case_id));
+                        cmd.Parameters.Add(new System.Data.SQLite.SQLiteParameter("@PatientId", exocadInfo.patient_id));
                         cmd.Parameters.Add(new System.Data.SQLite.SQLiteParameter("@CaseId", exocadInfo.case_id));
                         cmd.Parameters.Add(new System.Data.SQLite.SQLiteParameter("@IsNewCase", exocadInfo.is_new_case));
                         cmd.Parameters.Add(new System.Data.SQLite.SQLiteParameter("@WorkspacePath", exocadInfo.work_space_folder));
