@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using CoreData;
 using launcher;
@@ -34,11 +33,10 @@ namespace tests
 
         private static string[] Tables()
         {
-            var names = new List<string>();
             string list = (string)DatabaseFiles.Sql("SELECT group_concat(name) FROM sqlite_master WHERE type = @p0 AND name NOT LIKE @p1", "table", "sqlite_%");
-            names.AddRange(list.Split(','));
-            names.Sort(StringComparer.Ordinal);
-            return names.ToArray();
+            string[] names = list.Split(',');
+            Array.Sort(names, StringComparer.Ordinal);
+            return names;
         }
 
         private long AddCase(int patientId, string date)
