@@ -1004,7 +1004,7 @@ namespace launcher
         {
             try
             {
-                List<RegisterInfo> RegisterInfoList = new List<RegisterInfo>();
+                List<RegisterInfo> registerInfoList = new List<RegisterInfo>();
 
                 using (SQLiteConnection conn = new SQLiteConnection("data source=" + DbPath))
                 {
@@ -1017,7 +1017,7 @@ namespace launcher
                         {
                             while (reader.Read())
                             {
-                                RegisterInfoList.Add(new RegisterInfo
+                                registerInfoList.Add(new RegisterInfo
                                 {
                                     CurrentUsing = Convert.ToInt32(reader["CurrentUsing"]),
                                     Target1SN = (string)(reader["Target1SN"]),
@@ -1029,12 +1029,12 @@ namespace launcher
                     }
                 }
 
-                if (RegisterInfoList.Count != 1)
+                if (registerInfoList.Count != 1)
                 {
                     return null;
                 }
 
-                return RegisterInfoList[0];
+                return registerInfoList[0];
             }
             catch (Exception e)
             {
@@ -1213,7 +1213,7 @@ namespace launcher
         {
             try
             {
-                List<TargetInfo> TargetInfoList = new List<TargetInfo>();
+                List<TargetInfo> targetInfoList = new List<TargetInfo>();
 
                 using (SQLiteConnection conn = new SQLiteConnection("data source=" + DbPath))
                 {
@@ -1227,7 +1227,7 @@ namespace launcher
                         {
                             while (reader.Read())
                             {
-                                TargetInfoList.Add(new TargetInfo
+                                targetInfoList.Add(new TargetInfo
                                 {
                                     TargetName = (string)(reader["TargetName"]),
                                     JsonInfo = (string)(reader["JsonInfo"]),
@@ -1238,12 +1238,12 @@ namespace launcher
                     }
                 }
 
-                if (TargetInfoList.Count != 1)
+                if (targetInfoList.Count != 1)
                 {
                     return null;
                 }
 
-                return TargetInfoList[0];
+                return targetInfoList[0];
             }
             catch (Exception e)
             {
@@ -1575,7 +1575,7 @@ namespace launcher
         /// </summary>
         public List<int> GetToothIdsByTreatCaseId(int patientTrateCaseId)
         {
-            List<int> toothCaseIdList = new List<int>();
+            List<int> toothNumberList = new List<int>();
             try
             {
                 using (SQLiteConnection conn = new SQLiteConnection("data source=" + DbPath))
@@ -1589,13 +1589,13 @@ namespace launcher
                         {
                             while (reader.Read())
                             {
-                                toothCaseIdList.Add(Convert.ToInt32(reader["ToothNumber"]));
+                                toothNumberList.Add(Convert.ToInt32(reader["ToothNumber"]));
                             }
                         }
                         conn.Close();
                     }
                 }
-                return toothCaseIdList;
+                return toothNumberList;
             }
             catch (Exception e)
             {
@@ -1985,7 +1985,7 @@ namespace launcher
         /// </summary>
         public List<PatientTreatCaseInfo> GetAllPatientTrateCase()
         {
-            List<PatientTreatCaseInfo> PatientTreatCaseInfoList = new List<PatientTreatCaseInfo>();
+            List<PatientTreatCaseInfo> patientTreatCaseInfoList = new List<PatientTreatCaseInfo>();
 
             try
             {
@@ -2000,7 +2000,7 @@ namespace launcher
                         {
                             while (reader.Read())
                             {
-                                PatientTreatCaseInfoList.Add(new PatientTreatCaseInfo
+                                patientTreatCaseInfoList.Add(new PatientTreatCaseInfo
                                 {
                                     Id = Convert.ToInt32(reader["Id"]),
                                     Uuid = Guid.Parse((string)(reader["Uuid"])),
@@ -2019,7 +2019,7 @@ namespace launcher
                     }
                 }
 
-                return PatientTreatCaseInfoList;
+                return patientTreatCaseInfoList;
             }
             catch (Exception e)
             {
@@ -2035,7 +2035,7 @@ namespace launcher
         /// </summary>
         public List<PatientTreatCaseInfo> GetPatientTrateCase(int patientId)
         {
-            List<PatientTreatCaseInfo> PatientTreatCaseInfoList = new List<PatientTreatCaseInfo>();
+            List<PatientTreatCaseInfo> patientTreatCaseInfoList = new List<PatientTreatCaseInfo>();
 
             try
             {
@@ -2053,7 +2053,7 @@ namespace launcher
                         {
                             while (reader.Read())
                             {
-                                PatientTreatCaseInfoList.Add(new PatientTreatCaseInfo
+                                patientTreatCaseInfoList.Add(new PatientTreatCaseInfo
                                 {
                                     Id = Convert.ToInt32(reader["Id"]),
                                     Uuid = Guid.Parse((string)(reader["Uuid"])),
@@ -2072,7 +2072,7 @@ namespace launcher
                     }
                 }
 
-                return PatientTreatCaseInfoList;
+                return patientTreatCaseInfoList;
             }
             catch (Exception e)
             {
@@ -2086,7 +2086,7 @@ namespace launcher
         /// </summary>
         public PatientTreatCaseInfo GetPatientTrateCaseById(int caseId)
         {
-            List<PatientTreatCaseInfo> PatientTreatCaseInfoList = new List<PatientTreatCaseInfo>();
+            List<PatientTreatCaseInfo> patientTreatCaseInfoList = new List<PatientTreatCaseInfo>();
 
             try
             {
@@ -2101,7 +2101,7 @@ namespace launcher
                         {
                             while (reader.Read())
                             {
-                                PatientTreatCaseInfoList.Add(new PatientTreatCaseInfo
+                                patientTreatCaseInfoList.Add(new PatientTreatCaseInfo
                                 {
                                     Id = Convert.ToInt32(reader["Id"]),
                                     Uuid = Guid.Parse((string)(reader["Uuid"])),
@@ -2120,12 +2120,12 @@ namespace launcher
                     }
                 }
 
-                if (PatientTreatCaseInfoList.Count != 1)
+                if (patientTreatCaseInfoList.Count != 1)
                 {
                     return null;
                 }
 
-                return PatientTreatCaseInfoList[0];
+                return patientTreatCaseInfoList[0];
             }
             catch (Exception e)
             {
@@ -2140,7 +2140,7 @@ namespace launcher
         /// </summary>
         public List<PatientTreatCaseInfo> GetPatientTrateCaseByUuId(string uuid)
         {
-            List<PatientTreatCaseInfo> PatientTreatCaseInfoList = new List<PatientTreatCaseInfo>();
+            List<PatientTreatCaseInfo> patientTreatCaseInfoList = new List<PatientTreatCaseInfo>();
 
             try
             {
@@ -2156,7 +2156,7 @@ namespace launcher
                         {
                             while (reader.Read())
                             {
-                                PatientTreatCaseInfoList.Add(new PatientTreatCaseInfo
+                                patientTreatCaseInfoList.Add(new PatientTreatCaseInfo
                                 {
                                     Id = Convert.ToInt32(reader["Id"]),
                                     Uuid = Guid.Parse((string)(reader["Uuid"])),
@@ -2175,7 +2175,7 @@ namespace launcher
                     }
                 }
 
-                return PatientTreatCaseInfoList;
+                return patientTreatCaseInfoList;
             }
             catch (Exception e)
             {
@@ -2341,9 +2341,9 @@ namespace launcher
         /// Returns every cloud link row of the case. The list is empty when there are none or on
         /// error, never null.
         /// </summary>
-        public List<CoreData.CloudStorageInfo> GetCloudStorageInfoByTrateCaseInfoId(int patientTrateCaseId)
+        public List<CloudStorageInfo> GetCloudStorageInfoByTrateCaseInfoId(int patientTrateCaseId)
         {
-            List<CoreData.CloudStorageInfo> cloudStorageInfoList = new List<CoreData.CloudStorageInfo>();
+            List<CloudStorageInfo> cloudStorageInfoList = new List<CloudStorageInfo>();
 
             try
             {
@@ -2358,7 +2358,7 @@ namespace launcher
                         {
                             while (reader.Read())
                             {
-                                cloudStorageInfoList.Add(new CoreData.CloudStorageInfo
+                                cloudStorageInfoList.Add(new CloudStorageInfo
                                 {
                                     Id = Convert.ToInt32(reader["Id"]),
                                     PatientTrateCaseId = Convert.ToInt32(reader["PatientTrateCaseId"]),
@@ -2444,7 +2444,7 @@ namespace launcher
         /// Inserts a link and returns its new ID, or 0 on failure. A null URL is stored as an empty
         /// string.
         /// </summary>
-        public int AddCloudStorageInfo(CoreData.CloudStorageInfo CloudStorageInfo)
+        public int AddCloudStorageInfo(CloudStorageInfo cloudStorageInfo)
         {
             try
             {
@@ -2455,9 +2455,9 @@ namespace launcher
                         conn.Open();
                         cmd.CommandText = "INSERT INTO CloudStorageInfo (PatientTrateCaseId, AzureBlobUrl) " +
                                             "Values (" +
-                                            string.Format("{0}, ", CloudStorageInfo.PatientTrateCaseId) +
+                                            string.Format("{0}, ", cloudStorageInfo.PatientTrateCaseId) +
                                             "@AzureBlobUrl)";
-                        cmd.Parameters.Add(new System.Data.SQLite.SQLiteParameter("@AzureBlobUrl", CloudStorageInfo.AzureBlobUrl ?? ""));
+                        cmd.Parameters.Add(new System.Data.SQLite.SQLiteParameter("@AzureBlobUrl", cloudStorageInfo.AzureBlobUrl ?? ""));
 
                         cmd.ExecuteNonQuery();
                         long ret = conn.LastInsertRowId;
@@ -2518,7 +2518,7 @@ namespace launcher
         /// Appends one record and never updates an existing one. It returns false and logs on
         /// failure, e.g. when WorkflowType is null, since that column is NOT NULL.
         /// </summary>
-        public bool AddClearCaseInfo(ClearCaseInfo exocadInfo)
+        public bool AddClearCaseInfo(ClearCaseInfo clearCaseInfo)
         {
             try
             {
@@ -2529,13 +2529,13 @@ namespace launcher
                         conn.Open();
                         cmd.CommandText = "INSERT INTO ClearCaseInfo (PatientId, CaseId, IsNewCase, WorkspacePath, OutputPath, WorkflowType, Params) " +
                                           "Values (@PatientId, @CaseId, @IsNewCase, @WorkspacePath, @OutputPath, @WorkflowType, @Params)";
-                        cmd.Parameters.Add(new System.Data.SQLite.SQLiteParameter("@PatientId", exocadInfo.patient_id));
-                        cmd.Parameters.Add(new System.Data.SQLite.SQLiteParameter("@CaseId", exocadInfo.case_id));
-                        cmd.Parameters.Add(new System.Data.SQLite.SQLiteParameter("@IsNewCase", exocadInfo.is_new_case));
-                        cmd.Parameters.Add(new System.Data.SQLite.SQLiteParameter("@WorkspacePath", exocadInfo.work_space_folder));
-                        cmd.Parameters.Add(new System.Data.SQLite.SQLiteParameter("@OutputPath", exocadInfo.output_folder_3ds));
-                        cmd.Parameters.Add(new System.Data.SQLite.SQLiteParameter("@WorkflowType", exocadInfo.work_flow_type));
-                        cmd.Parameters.Add(new System.Data.SQLite.SQLiteParameter("@Params", exocadInfo.full_parma_string));
+                        cmd.Parameters.Add(new System.Data.SQLite.SQLiteParameter("@PatientId", clearCaseInfo.patient_id));
+                        cmd.Parameters.Add(new System.Data.SQLite.SQLiteParameter("@CaseId", clearCaseInfo.case_id));
+                        cmd.Parameters.Add(new System.Data.SQLite.SQLiteParameter("@IsNewCase", clearCaseInfo.is_new_case));
+                        cmd.Parameters.Add(new System.Data.SQLite.SQLiteParameter("@WorkspacePath", clearCaseInfo.work_space_folder));
+                        cmd.Parameters.Add(new System.Data.SQLite.SQLiteParameter("@OutputPath", clearCaseInfo.output_folder_3ds));
+                        cmd.Parameters.Add(new System.Data.SQLite.SQLiteParameter("@WorkflowType", clearCaseInfo.work_flow_type));
+                        cmd.Parameters.Add(new System.Data.SQLite.SQLiteParameter("@Params", clearCaseInfo.full_parma_string));
 
                         cmd.ExecuteNonQuery();
                         conn.Close();
