@@ -93,10 +93,7 @@ namespace CoreData
         /// </summary>
         public static string GetReconstructionType(ToothCaseInfo toothCaseInfo)
         {
-            string ret = "Unknown";
-            int preparationType = toothCaseInfo.PreparationType;
-
-            switch (preparationType)
+            switch (toothCaseInfo.PreparationType)
             {
                 // Crown, pontic and inlay subtypes throw KeyNotFoundException when the subtype
                 // lies outside its map's keys.
@@ -115,7 +112,7 @@ namespace CoreData
             }
 
 
-            return ret;
+            return "Unknown";
         }
 
         /// <summary>
@@ -123,9 +120,7 @@ namespace CoreData
         /// </summary>
         public static string GetPreparationType(ToothCaseInfo toothCaseInfo)
         {
-            string ret = "";
-            bool result = preparationTypeExoStringMap.TryGetValue(toothCaseInfo.PreparationType, out ret);
-            if (!result)
+            if (!preparationTypeExoStringMap.TryGetValue(toothCaseInfo.PreparationType, out string ret))
             {
                 return "Crown";
             }
@@ -138,9 +133,7 @@ namespace CoreData
         /// </summary>
         public static string GetImplantType(ToothCaseInfo toothCaseInfo)
         {
-            string ret = "";
-            bool result = ImplantTypeMapping.TryGetValue(toothCaseInfo.ImplantType, out ret);
-            if (!result)
+            if (!ImplantTypeMapping.TryGetValue(toothCaseInfo.ImplantType, out string ret))
             {
                 return "None";
             }
