@@ -1,5 +1,3 @@
-using launcher;
-
 namespace launcher
 {
     /// <summary>

@@ -33,7 +33,6 @@ namespace launcher
             iniFile = new IniFile(filePath);
 
             double primaryScreenWidth = SystemParameters.PrimaryScreenWidth;
-            double primaryScreenHeight = SystemParameters.PrimaryScreenHeight;
 
             // init setting
             //   get point cloud size
